@@ -96,7 +96,7 @@ public class BounceScanner : Scanner
     }
 
     /// <summary>
-    /// States not listed leave currentSpeed as it was. With speed 6 and chillSpeedMod -4, Chillin
+    /// States not listed leave currentSpeed as it was. With speed 6 and chillSpeedMod -4, SuperChill
     /// gives 2.
     /// </summary>
     public void SetSpeed(WorldControl.SecurityState state)
@@ -106,7 +106,7 @@ public class BounceScanner : Scanner
             currentSpeed = speed;
             return;
         }
-        if (state == WorldControl.SecurityState.Chillin)
+        if (state == WorldControl.SecurityState.SuperChill)
         {
             currentSpeed = speed + chillSpeedMod;
             return;

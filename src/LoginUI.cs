@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
+[System.Serializable] public class NBoolEvent : UnityEvent<bool> { };
 public class LoginUI : MonoBehaviour
 {
     public InputField input;

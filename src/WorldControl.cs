@@ -675,14 +675,14 @@ public class WorldControl : MonoBehaviour
     public void SetGoodColour()
     {
         if (securityState == SecurityState.SuperChill)
-            borderRenderer.color = GlobalColour.defualtNode;
+            borderRenderer.color = GlobalColour.good;
 
     }
 
     public void SetBadColour()
     {
         if (securityState == SecurityState.AAAAAAAAAAAAAAA)
-            borderRenderer.color = GlobalColour.defualtNode;
+            borderRenderer.color = GlobalColour.bad;
     }
 
     public void TutorialLearnSearchWave()
