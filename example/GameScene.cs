@@ -58,9 +58,19 @@ public class GameScene
     {
         var go = UI(name, parent, typeof(Image), typeof(Button), typeof(AudioSource), typeof(AudioUIEvents));
         Label(name + "Label", go.transform, label);
+        Sounds(go);
         var button = go.GetComponent<Button>();
         if (onClick != null) button.onClick.AddListener(onClick);
         return button;
+    }
+
+    static readonly AudioClip click = new AudioClip { name = "click" }, hover = new AudioClip { name = "hover" };
+
+    static void Sounds(GameObject go)
+    {
+        var sounds = go.GetComponent<AudioUIEvents>();
+        sounds.clickSound = click;
+        sounds.pointerEnterSound = hover;
     }
 
     static Canvas Canvas(string name, bool enabled, params Type[] types)
@@ -250,11 +260,13 @@ public class GameScene
         shop.coinPurse = purse;
         shop.button = hub.continueButton;
         shop.canvas = hub.GetComponent<Canvas>();
+        hub.shopUI = shop;
         shop.shopItems = new ShopModItem[3];
         for (int i = 0; i < 3; i++)
         {
             var item = UI("ShopItem" + (i + 1), shop.transform, typeof(Image), typeof(ShopModItem), typeof(AudioSource), typeof(AudioUIEvents))
                 .GetComponent<ShopModItem>();
+            Sounds(item.gameObject);
             item.nameText = Label($"ShopItem{i + 1}Name", item.transform);
             item.priceText = Label($"ShopItem{i + 1}Price", item.transform);
             item.highlightColour = Color.gray; item.deactivatedColour = Color.gray; item.pressedColour = Color.white;
@@ -281,6 +293,8 @@ public class GameScene
         end.statsText = Label("StatsText", end.statsBG.transform);
         end.modsLeft = Label("ModsLeft", end.statsBG.transform);
         end.modsRight = Label("ModsRight", end.statsBG.transform);
+        Set(purse, "hubUI", hub);
+        Set(purse, "endStateUI", end);
 
         // Settings.
         var settings = Canvas("SettingsCanvas", false, typeof(SettingsUI)).GetComponent<SettingsUI>();
@@ -462,7 +476,7 @@ public class GameScene
         Mod Mod(ModType type, int cost, string text)
         {
             var mod = ScriptableObject.CreateInstance<Mod>();
-            mod.type = type; mod.cost = cost; mod.shopkeepText = text; mod.description = text;
+            mod.type = type; mod.cost = cost; mod.icon = new Sprite { name = type + " icon" }; mod.shopkeepText = text; mod.description = text;
             return mod;
         }
         return new[]

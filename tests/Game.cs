@@ -15,10 +15,10 @@ public sealed class Game : IDisposable
     public readonly Player player;
     public readonly StringWriter output = new StringWriter();
 
-    public Game(int seed = 1, Action<string> beforeStart = null)
+    public Game(int seed = 1, string saveDir = null)
     {
-        beforeStart?.Invoke(saveDir);
-        scene = GameScene.Build(saveDir, seed);
+        this.saveDir = saveDir ?? this.saveDir;
+        scene = GameScene.Build(this.saveDir, seed);
         player = new Player(scene, output);
         Host.Frame();
     }
@@ -52,8 +52,33 @@ public sealed class Game : IDisposable
         return this;
     }
 
+    /// <summary>Each chain of ordinary nodes once, security node left out.</summary>
+    public Node[][] Chains => Nodes.Skip(1).Select(n => n.GetChain()).Distinct().Select(c => c.ToArray()).ToArray();
+
+    /// <summary>INFECT mode, then a click on the first node of each chain; waits for the score summary.</summary>
+    public Game Breach(params Node[][] chains)
+    {
+        Do("key Alpha1");
+        foreach (Node[] chain in chains) Click(chain[0].transform.position);
+        return this;
+    }
+
+    public Game WinFloor()
+    {
+        Breach(Chains).Do("wait 3", "key Space", "wait 3");
+        Assert.Equal(GameView.ScoreSummary, WorldControl.currentView);
+        return this;
+    }
+
+    /// <summary>Text of the score summary's rows, e.g. "Actions Remaining 5 x 10 $50".</summary>
+    public string[] Rows => Enumerable.Range(1, 8).Select(i => GameObject.Find("Row" + i)).Where(r => r != null)
+        .Select(r => string.Join(" ", r.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => Plain(t.text)).Where(t => t != ""))).ToArray();
+
+    public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, "<[^>]+>", "");
+
     public void Dispose()
     {
+        Assert.Empty(Host.errors);
         if (Directory.Exists(saveDir)) Directory.Delete(saveDir, true);
     }
 }

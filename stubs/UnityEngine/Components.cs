@@ -46,7 +46,12 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogException(Exception e) => Console.Error.WriteLine(e);
+        /// <summary>Logged as Unity logs an exception that a script throws, and kept for the host.</summary>
+        public static void LogException(Exception e)
+        {
+            Host.errors.Add(e);
+            Console.Error.WriteLine(e);
+        }
     }
 
     /// <summary>Editor drawing; does nothing here.</summary>
