@@ -63,6 +63,23 @@ public sealed class Game : IDisposable
         return this;
     }
 
+    /// <summary>Buys a mod as the shop item's click does.</summary>
+    public Game Buy(ModType type)
+    {
+        ShopUI shop = Get<ShopUI>();
+        shop.BuyMod(shop.allMods.Single(m => m.type == type));
+        return this;
+    }
+
+    /// <summary>A search wave where the first scanner is, so the scanner detects it.</summary>
+    public Game Detect() => Do("key Alpha2").Click(Get<BounceScanner>().transform.position).Do("wait 0.2");
+
+    public Game WaitForTime(float left)
+    {
+        while (Get<Timer>().timeLeft > left) Do("wait 0.0167");
+        return this;
+    }
+
     public Game WinFloor()
     {
         Breach(Chains).Do("wait 3", "key Space", "wait 3");
