@@ -34,7 +34,7 @@ public class Player
         switch (command)
         {
             case "quit": Host.quit = true; return false;
-            case "wait": Host.Run(Number(target)); break;
+            case "wait": Host.Run(Math.Max(Number(target) - Host.deltaTime, 0)); break;
             case "screen": output.Write(Screen()); break;
             case "key": Host.PressKey(Enum.Parse<KeyCode>(target, true)); break;
             case "press": Host.PressMouseButton(target == "" ? 0 : int.Parse(target)); break;

@@ -1,4 +1,5 @@
 // One short test a job, each played through the scene the example builds.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -109,6 +110,10 @@ public class JobTests
         Assert.Equal(10, g.World.numActionsLeft);
         Assert.All(chain, n => Assert.True(n.infected));
         Assert.Contains($"{chain.Length}/30", g.Screen);
+        // A second breach of an infected node costs a move and infects nothing more.
+        g.Breach(chain).Do("wait 1");
+        Assert.Equal(9, g.World.numActionsLeft);
+        Assert.Contains($"{chain.Length}/30", g.Screen);
 
         float left = g.Get<Timer>().timeLeft;
         g.Click(g.Nodes[0].transform.position).Do("wait 1");
@@ -209,5 +214,113 @@ public class JobTests
         Assert.True(g.World.modsPurchased.Has(items[0].mod.type));
         g.Do("hover BoughtMods");
         Assert.Contains(items[0].mod.name.ToUpper(), GameObject.Find("BoughtText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void Difficulty_rises_after_its_chill_time_with_a_warning_on_the_hub()
+    {
+        using var g = new Game().StartFloor().WinFloor().Do("click ScoreContinue", "wait 1");
+        Assert.Null(GameObject.Find("WarningPanel"));
+        g.Do("click HubContinue", "wait 5").WinFloor().Do("click ScoreContinue", "wait 1");
+        var generator = g.Get<HackConditionsGenerator>();
+        var conditions = new[] { generator.startTimeConditions, generator.numScannerConditions, generator.scannerSpeedConditions, generator.numActionsConditions, generator.nodeRemainPenaltyConditions };
+        var raised = Assert.Single(conditions, c => c.currentIntensity == 1);
+        Assert.Contains(raised.WarningDialogue, GameObject.Find("WarningText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void After_the_last_floor_the_success_screen_shows_stats_and_returns_to_login()
+    {
+        using var g = new Game().StartFloor();
+        g.World.currentLevel = g.World.numLevels;
+        g.WinFloor().Do("click ScoreContinue", "wait 1", "key Space", "wait 1");
+        Assert.Contains("EndTitle: MONEY'SURANCE CORP TOWER HACKED", g.Screen);
+        var end = g.Get<EndStateUI>();
+        g.Do("click Stats");
+        Assert.Equal(("HIDE STATS", 1f), (end.statsButtonText.text, end.statsBG.fillAmount));
+        g.Do("click Stats");
+        Assert.Equal(("SHOW STATS", 0f), (end.statsButtonText.text, end.statsBG.fillAmount));
+        g.Do("click EndContinue", "wait 1");
+        Assert.Equal(GameView.MainMenu, WorldControl.currentView);
+        Assert.False(end.GetComponent<Canvas>().enabled);
+    }
+
+    [Fact]
+    public void Settings_set_the_mixer_and_colours_and_are_found_again_after_a_restart()
+    {
+        using var g = new Game();
+        g.Do("click LoginSettings", "wait 0.5", "slide MasterVol 50");
+        Assert.Equal(-40, g.scene.mixer.exposedParameters["masterVol"]);
+        g.Do("toggle MasterMute");
+        Assert.Equal(-80, g.scene.mixer.exposedParameters["masterVol"]);
+        Color before = GlobalColour.defualtNode;
+        g.Do("click NodeColour", "click CloseSettings", "wait 0.5");
+        Assert.NotEqual(before, GlobalColour.defualtNode);
+
+        g.StartFloor().Do("key Space", "click PauseSettings", "wait 0.5", "click NodeColour", "click ScannerColour");
+        Color node = GlobalColour.defualtNode;
+        Assert.All(g.Nodes.Skip(1), n => Assert.Equal((node.r, node.g, node.b), (n.GetComponent<SpriteRenderer>().color.r, n.GetComponent<SpriteRenderer>().color.g, n.GetComponent<SpriteRenderer>().color.b)));
+        Assert.Equal(node, GameObject.Find("Border").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(GlobalColour.scanner, GameObject.Find("Scanner1Dot").GetComponent<SpriteRenderer>().color);
+        g.Do("click CloseSettings", "wait 0.5");
+
+        using var again = new Game(saveDir: g.saveDir);
+        Assert.Equal(node, GlobalColour.defualtNode);
+        Assert.Equal((50f, true), (again.Get<SettingsUI>().masterVolSlider.value, again.Get<SettingsUI>().masterVolMute.isOn));
+        Assert.Equal(-80, again.scene.mixer.exposedParameters["masterVol"]);
+    }
+
+    [Fact]
+    public void The_chat_plays_its_waits_and_variables_and_a_choice_plays_its_node()
+    {
+        using var g = new Game();
+        string Chat() => Game.Plain(GameObject.Find("ChatLog").GetComponent<Text>().text);
+        Assert.Contains("neon_sparrow:  hey username, you there?", Chat());
+        Assert.DoesNotContain("got a job", Chat());
+        g.Do("wait 1.6");
+        Assert.Contains("got a job for you", Chat());
+        g.Do("key Space", "wait 0.1");
+        Assert.Contains("security is a joke", Chat());
+        Assert.Equal("what's the job?", GameObject.Find("Option2Label").GetComponent<Text>().text);
+        g.Do("click Option2", "wait 1");
+        Assert.Contains("username:  what's the job?", Chat());
+        Assert.DoesNotContain("keep your waves", Chat());
+        g.Do("wait 4");
+        Assert.Contains("$nobody can help you", Chat());
+    }
+
+    [Fact]
+    public void The_wipe_never_repeats_its_last_two_directions_and_swaps_while_covered()
+    {
+        using var g = new Game();
+        var cover = GameObject.Find("Cover").GetComponent<Image>();
+        var directions = new List<(Image.FillMethod, int)> { (Image.FillMethod.Vertical, 1), (Image.FillMethod.Vertical, 1) };
+        for (int i = 0; i < 12; i++)
+        {
+            g.Do("call TransitionCanvas TransitionUI.Text");
+            var direction = (cover.fillMethod, cover.fillOrigin);
+            Assert.DoesNotContain(direction, directions.TakeLast(2));
+            directions.Add(direction);
+            g.Do("wait 0.7");
+        }
+
+        var login = g.Get<LoginUI>().GetComponent<Canvas>();
+        g.Do("type NameField neo", "click Login");
+        while (login.enabled) g.Do("wait 0.0167");
+        Assert.Equal(1, cover.fillAmount);
+    }
+
+    [Fact]
+    public void Escape_quits_only_while_allowed_and_F_toggles_fullscreen_unless_typing()
+    {
+        using var g = new Game();
+        g.Do("key F");
+        Assert.False(Screen.fullScreen);
+        g.Do("type NameField f", "key F");
+        Assert.False(Screen.fullScreen);
+        g.Do("click Login", "wait 1.5", "key Escape", "wait 1");
+        Assert.False(Host.quit);
+        g.Do("wait 4", "key Escape");
+        Assert.True(Host.quit);
     }
 }
