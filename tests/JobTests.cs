@@ -120,6 +120,8 @@ public class JobTests
         Assert.True(g.Nodes[0].infected);
         Assert.True(g.Get<Timer>().timeLeft > left + 3);
         Assert.Equal(GlobalColour.good, GameObject.Find("Border").GetComponent<SpriteRenderer>().color);
+        var scanner = g.Get<BounceScanner>();
+        Assert.Equal(scanner.speed + scanner.chillSpeedMod, scanner.currentSpeed);
     }
 
     [Fact]
@@ -262,6 +264,10 @@ public class JobTests
         Assert.All(g.Nodes.Skip(1), n => Assert.Equal((node.r, node.g, node.b), (n.GetComponent<SpriteRenderer>().color.r, n.GetComponent<SpriteRenderer>().color.g, n.GetComponent<SpriteRenderer>().color.b)));
         Assert.Equal(node, GameObject.Find("Border").GetComponent<SpriteRenderer>().color);
         Assert.Equal(GlobalColour.scanner, GameObject.Find("Scanner1Dot").GetComponent<SpriteRenderer>().color);
+        // With the security node infected the border shows the good colour, and keeps showing it when that changes.
+        g.Do("click CloseSettings", "wait 0.5", "key Space", "key Alpha1").Click(g.Nodes[0].transform.position);
+        g.Do("wait 0.5", "key Space", "click PauseSettings", "wait 0.5", "click GoodColour");
+        Assert.Equal(GlobalColour.good, GameObject.Find("Border").GetComponent<SpriteRenderer>().color);
         g.Do("click CloseSettings", "wait 0.5");
 
         using var again = new Game(saveDir: g.saveDir);

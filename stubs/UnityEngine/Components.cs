@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float time => (float)Host.time;
     }
 
-    public enum KeyCode { None, Return, Escape, Space, Tab, Alpha1, Alpha2, F }
+    public enum KeyCode { Return, Escape, Space, Tab, Alpha1, Alpha2, F }
 
     public static class Input
     {
@@ -184,7 +184,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1, volume = 1;
-        public bool loop;
         public bool isPlaying { get; private set; }
         bool paused;
         /// <summary>The last clip played as a one-shot, for the host to show.</summary>

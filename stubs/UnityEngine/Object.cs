@@ -174,7 +174,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T { name = typeof(T).Name };
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -187,7 +187,6 @@ namespace UnityEngine
         public Transform parent { get => parentTransform; set => SetParent(value); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         /// <summary>Keeps the local position, scale and rotation; the scene is built in local terms.</summary>
         public void SetParent(Transform newParent)
@@ -236,8 +235,6 @@ namespace UnityEngine
         {
             angle += axis.z * degrees;
         }
-
-        public Vector3 eulerAngles => new Vector3(0, 0, WorldAngle);
     }
 
     public class RectTransform : Transform
