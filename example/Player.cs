@@ -66,7 +66,8 @@ public class Player
         return true;
     }
 
-    static string Plain(string text) => Regex.Replace(text, "<[^>]+>", "").Replace("\n", " / ");
+    /// <summary>The text without its rich text tags, on one line.</summary>
+    public static string Plain(string text) => Regex.Replace(text, "<[^>]+>", "").Replace("\n", " / ");
 
     /// <summary>What a player would see: the view, the visible texts and controls, sprites, mixer and music.</summary>
     public string Screen()

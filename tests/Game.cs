@@ -74,6 +74,13 @@ public sealed class Game : IDisposable
     /// <summary>A search wave where the first scanner is, so the scanner detects it.</summary>
     public Game Detect() => Do("key Alpha2").Click(Get<BounceScanner>().transform.position).Do("wait 0.2");
 
+    /// <summary>Search clicks in the middle of the map, each after the cooldown.</summary>
+    public Game Search(int times)
+    {
+        for (int i = 0; i < times; i++) Do("mouse 0 0", "press", "wait 0.5");
+        return this;
+    }
+
     public Game WaitForTime(float left)
     {
         while (Get<Timer>().timeLeft > left) Do("wait 0.0167");
@@ -89,9 +96,7 @@ public sealed class Game : IDisposable
 
     /// <summary>Text of the score summary's rows, e.g. "Actions Remaining 5 x 10 $50".</summary>
     public string[] Rows => Enumerable.Range(1, 8).Select(i => GameObject.Find("Row" + i)).Where(r => r != null)
-        .Select(r => string.Join(" ", r.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => Plain(t.text)).Where(t => t != ""))).ToArray();
-
-    public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, "<[^>]+>", "");
+        .Select(r => string.Join(" ", r.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => Player.Plain(t.text)).Where(t => t != ""))).ToArray();
 
     public void Dispose()
     {

@@ -174,7 +174,7 @@ public class JobTests
         Assert.Equal((ModType)0, g.World.modsPurchased);
 
         using var broke = new Game().StartFloor();
-        for (int i = 0; i < 12; i++) broke.Do("mouse 0 0", "press", "wait 0.5");
+        broke.Search(12);
         broke.Do("wait 3", "key Space", "wait 3");
         Assert.Contains("FLOOR 1: OUT OF ACTIONS", broke.Screen);
         Assert.Equal(-200, broke.Get<VirtualCoinPurse>().totalMoney);
@@ -280,7 +280,7 @@ public class JobTests
     public void The_chat_plays_its_waits_and_variables_and_a_choice_plays_its_node()
     {
         using var g = new Game();
-        string Chat() => Game.Plain(GameObject.Find("ChatLog").GetComponent<Text>().text);
+        string Chat() => Player.Plain(GameObject.Find("ChatLog").GetComponent<Text>().text);
         Assert.Contains("neon_sparrow:  hey username, you there?", Chat());
         Assert.DoesNotContain("got a job", Chat());
         g.Do("wait 1.6");

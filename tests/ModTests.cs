@@ -56,7 +56,7 @@ public class ModTests
                 Assert.Contains("Invisible Node Infection 30 x 10 $300", g.Rows);
                 break;
             case ModType.CloseCallBonus:
-                for (int i = g.World.numActionsLeft - chains.Length - 1; i > 0; i--) g.Do("mouse 0 0", "press", "wait 0.5");
+                g.Search(g.World.numActionsLeft - chains.Length - 1);
                 g.WinFloor();
                 Assert.Contains("Close Call $100", g.Rows);
                 break;
@@ -88,7 +88,7 @@ public class ModTests
                 Assert.False(g.World.searchWavePool.GetChild(0).gameObject.activeSelf);
                 break;
             case ModType.Trade:
-                for (int i = 0; i < 10; i++) g.Do("mouse 0 0", "press", "wait 0.5");
+                g.Search(10);
                 g.WaitForTime(0.05f).Do("wait 0.1");
                 Assert.Equal(1, g.World.numActionsLeft);
                 Assert.True(g.Get<Timer>().timeLeft > 1.5f);

@@ -32,7 +32,7 @@ public class RuleTests
     {
         using var g = new Game();
         g.Do("type NameField neo", "click Login", "wait 5", "key Return", "wait 3", "key Return", "wait 1");
-        for (int i = 0; i < 14; i++) g.Do("mouse 0 0", "press", "wait 0.5");
+        g.Search(14);
         g.Do("wait 2");
         Assert.Equal(0, g.World.numActionsLeft);
         Assert.Equal(GameView.Game, WorldControl.currentView);
@@ -43,7 +43,7 @@ public class RuleTests
     public void Running_out_of_time_and_moves_together_names_both()
     {
         using var g = new Game().StartFloor();
-        for (int i = 0; i < 11; i++) g.Do("mouse 0 0", "press", "wait 0.5");
+        g.Search(11);
         Host.deltaTime = 0.03f;
         g.WaitForTime(0.03f).Do("press", "wait 3", "key Space", "wait 3");
         Assert.Contains("FLOOR 1: OUT OF TIME AND ACTIONS", g.Screen);
