@@ -186,14 +186,12 @@ namespace UnityEngine
         public float pitch = 1, volume = 1;
         public bool isPlaying { get; private set; }
         bool paused;
-        /// <summary>The last clip played as a one-shot, for the host to show.</summary>
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() { isPlaying = true; paused = false; }
         public void Stop() { isPlaying = false; paused = false; }
         public void Pause() { paused = isPlaying; isPlaying = false; }
         public void UnPause() { if (paused) isPlaying = true; paused = false; }
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Collider2D : Behaviour

@@ -36,8 +36,6 @@ namespace UnityEngine
         {
             return Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
         }
-
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
