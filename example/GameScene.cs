@@ -349,7 +349,7 @@ public class GameScene
         wc.waveModeUIText = waveMode;
 
         var map = world.GetComponent<MapControl>();
-        map.mapSize = new Vector2(16, 9); map.numNodes = 30;
+        map.mapSize = new Vector2(16, 9); map.numNodes = 30; map.minChainLength = 10; map.maxChainLength = 15;
         map.nodePool = nodePool; map.nodePrefab = nodePrefab.transform;
 
         var timer = world.GetComponent<Timer>();

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -80,9 +81,26 @@ public class JobTests
         Vector2 at = g.Nodes[5].transform.position;
         g.Click(at).Do("press", "wait 0.4");
         Assert.Equal(11, g.World.numActionsLeft);
-        Assert.All(g.Nodes, n => Assert.Equal(Vector2.Distance(n.transform.position, at) < 1, n.visibilityAmount > 0));
+        float radius = g.World.searchWavePool.GetChild(0).localScale.x / 2;
+        Assert.All(g.Nodes, n => Assert.Equal(Vector2.Distance(n.transform.position, at) < radius, n.visibilityAmount > 0));
         g.Do("wait 0.2", "press");
         Assert.Equal(10, g.World.numActionsLeft);
+    }
+
+    [Fact]
+    public void A_floor_is_cleared_by_breaching_what_six_searches_show()
+    {
+        // Six searches across the map, then a breach of each node they showed that isn't infected yet.
+        using var g = new Game().StartFloor();
+        var shown = new List<string>();
+        foreach (float y in new[] { 2.25f, -2.25f })
+            foreach (float x in new[] { -5.3f, 0, 5.3f })
+                shown.AddRange(Regex.Matches(g.Do($"mouse {x} {y}", "press", "wait 1").Screen, @"NodeBody at (\S+) ").Select(m => m.Groups[1].Value));
+        g.Do("key Alpha1");
+        foreach (string at in shown.Distinct().Where(at => !Regex.IsMatch(g.Screen, $"NodeBody at {Regex.Escape(at)} #\\w{{6}}FF")))
+            g.Do($"mouse {at.Replace(',', ' ')}", "press", "wait 1.5");
+        g.Do("wait 3", "key Space", "wait 3");
+        Assert.Contains("ScoreTitle: FLOOR 1: CLEARED", g.Screen);
     }
 
     [Fact]
