@@ -428,7 +428,7 @@ public class GameScene
             (true, "Press Tab to switch to INFECT mode. 1 and 2 pick a mode too.", wc.TutorialLearnToggleMode),
             (true, "Now click a node you found to breach it. The virus runs along its chain.", wc.TutorialLearnInfect),
             (false, "Careful: a scanner sounds the alarm if it touches one of your waves.", wc.TutorialShowScanner),
-            (false, "Infect every node before time or moves run out. Good luck, {username}.", () => tutorial.ToggleFocus(true)),
+            (false, "Infect every node before time or moves run out. Good luck, {username}.", () => { tutorial.ToggleFocus(true); wc.TutorialSetGameActive(false); }),
         };
         Type bitType = typeof(Tutorial).GetNestedType("TutorialBit", BindingFlags.NonPublic);
         Array bits = Array.CreateInstance(bitType, lines.Length);

@@ -33,7 +33,7 @@ public class Player
         bool reached = true;
         switch (command)
         {
-            case "quit": Host.quit = true; return false;
+            case "quit": Application.Quit(); return false;
             case "wait": Host.Run(Math.Max(Number(target) - Host.deltaTime, 0)); break;
             case "screen": output.Write(Screen()); break;
             case "key": Host.PressKey(Enum.Parse<KeyCode>(target, true)); break;

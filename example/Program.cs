@@ -18,5 +18,7 @@ public static class Program
 
         string line;
         while ((line = Console.ReadLine()) != null && player.Run(line)) { }
+        // The end of input closes the game as closing its window would.
+        if (!Host.quit) Application.Quit();
     }
 }

@@ -1,4 +1,5 @@
 // One short test a job, each played through the scene the example builds.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -46,6 +47,9 @@ public class JobTests
         Assert.True(SaveSystem.Data.doneTutorial);
         Assert.False(g.World.inTutorial);
         Assert.True(GameObject.Find("CountdownCanvas").GetComponent<Canvas>().enabled);
+        // The countdown after the tutorial takes no click.
+        g.Click(Vector2.zero);
+        Assert.Equal(12, g.World.numActionsLeft);
         g.Do("wait 4");
         Assert.True(g.World.gameActive);
     }
@@ -292,6 +296,22 @@ public class JobTests
         Assert.Equal(node, GlobalColour.defualtNode);
         Assert.Equal((50f, true), (again.Get<SettingsUI>().masterVolSlider.value, again.Get<SettingsUI>().masterVolMute.isOn));
         Assert.Equal(-80, again.scene.mixer.exposedParameters["masterVol"]);
+    }
+
+    [Fact]
+    public void Quit_and_the_end_of_input_save_the_settings_left_open()
+    {
+        using var g = new Game();
+        g.Do("click LoginSettings", "wait 1", "slide MasterVol 50", "quit");
+        using var again = new Game(saveDir: g.saveDir);
+        Assert.Equal(50f, again.Get<SettingsUI>().masterVolSlider.value);
+
+        Environment.SetEnvironmentVariable("SAVE_DIR", again.saveDir);
+        Console.SetIn(new StringReader("click LoginSettings\nwait 1\nslide MasterVol 30\n"));
+        Program.Main();
+        Environment.SetEnvironmentVariable("SAVE_DIR", null);
+        using var third = new Game(saveDir: again.saveDir);
+        Assert.Equal(30f, third.Get<SettingsUI>().masterVolSlider.value, 3);
     }
 
     [Fact]
