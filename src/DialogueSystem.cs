@@ -127,7 +127,7 @@ public class DialogueSystem : MonoBehaviour
     {
         yield return StartCoroutine(dialogueUI.DialogueStarted());
 
-        string[] lines = text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = text.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         for (int i = 0; i < lines.Length; i++)
         {
@@ -169,7 +169,7 @@ public class DialogueSystem : MonoBehaviour
             string[] vars = l.Split(new char[] { '$' });
             // Unless the line starts with "$", the first piece is plain text rather than a name,
             // so it is dropped.
-            if (l[0] != '$')
+            if (l.Length == 0 || l[0] != '$')
             {
                 var varsOld = vars;
                 vars = new string[vars.Length - 1];

@@ -136,7 +136,7 @@ public class WorldControl : MonoBehaviour
 
     public void OnLogin(bool tutorial)
     {
-        inTutorial = tutorial;
+        inTutorial = tutorial || !SaveSystem.Data.doneTutorial;
         if (inTutorial)
             this.tutorial.StartTutorial();
 

@@ -23,6 +23,11 @@ public class JobTests
         Assert.Equal(GameView.Game, WorldControl.currentView);
         Assert.True(g.World.inTutorial);
         Assert.Contains("<username>neo</username>", File.ReadAllText(Path.Combine(g.saveDir, "save.xml")));
+
+        // A first-timer's login without the tutorial flag still runs the tutorial.
+        using var first = new Game();
+        first.Do("call World WorldControl.OnLogin false", "wait 5");
+        Assert.Contains("This is the tower's first floor", first.Screen);
     }
 
     [Fact]
@@ -331,6 +336,11 @@ public class JobTests
         Assert.DoesNotContain("keep your waves", Chat());
         g.Do("wait 4");
         Assert.Contains("$nobody can help you", Chat());
+
+        // CRLF line endings: the blank line is skipped and a line that only waits shows empty.
+        g.Get<DialogueSystem>().RunDialogue(new TextAsset(":: Crlf\r\nhi\r\n\r\n|5\r\nbye\r\n") { name = "Crlf" }, "Crlf");
+        g.Do("wait 1");
+        Assert.Matches(@"  hi / \d\d:\d\d:\d\d   / \d\d:\d\d:\d\d  bye / $", Chat());
     }
 
     [Fact]
