@@ -11,5 +11,3 @@ public enum ModType
     ThrillSeeker = 2 << 5, LastSecondBonus = 2 << 6, ViralChains = 2 << 7, SilenceBonus = 2 << 8, FreezeWaves = 2 << 9, QuickSearch = 2 << 10, 
     Trade = 2 << 11, Panic = 2 << 12, Vulnerability = 2 << 13
 }
-
-public enum MoneyCategory { ActionsRemaining, SecondsRemaining, InvisibleNodeInfection, ThrillSeekers, StealthHack, LastSecond, CloseCall, NodesLeftIntactPenalty}

@@ -1,0 +1,1 @@
+public enum MoneyCategory { ActionsRemaining, SecondsRemaining, InvisibleNodeInfection, ThrillSeekers, StealthHack, LastSecond, CloseCall, NodesLeftIntactPenalty}
