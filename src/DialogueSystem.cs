@@ -153,23 +153,22 @@ public class DialogueSystem : MonoBehaviour
             }
             #endregion
 
-            string l = line;
             float waitTime = 0;
             try
             {
                 // A trailing "|n" waits n tenths of a second, so "hi|15" waits 1.5 s. Lines
                 // without one throw here and keep a wait of 0.
-                waitTime = float.Parse(l.Split(new char[] { '|' }, 2)[1]) / 10f;
-                l = l.Remove(l.LastIndexOf('|')).Trim();
+                waitTime = float.Parse(line.Split(new char[] { '|' }, 2)[1]) / 10f;
+                line = line.Remove(line.LastIndexOf('|')).Trim();
             }
             catch { }
 
             // "$name" is replaced by its variable, where the name runs to the first non-letter.
             // Unknown names are left as written.
-            string[] vars = l.Split(new char[] { '$' });
+            string[] vars = line.Split(new char[] { '$' });
             // Unless the line starts with "$", the first piece is plain text rather than a name,
             // so it is dropped.
-            if (l.Length == 0 || l[0] != '$')
+            if (line.Length == 0 || line[0] != '$')
             {
                 var varsOld = vars;
                 vars = new string[vars.Length - 1];
@@ -184,13 +183,13 @@ public class DialogueSystem : MonoBehaviour
                     {
                         vars[j] = vars[j].Substring(0, vars[j][k].IsLetter() ? k + 1 : k);
                         if (!variables.ContainsKey(vars[j])) break;
-                        l = l.Replace("$" + vars[j], variables[vars[j]]);
+                        line = line.Replace("$" + vars[j], variables[vars[j]]);
                         break;
                     }
                 }
             }
 
-            dialogueUI.RunLine(l);
+            dialogueUI.RunLine(line);
 
             // If skip is already set, the line shows with no wait at all.
             if (!skip)

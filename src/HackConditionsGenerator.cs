@@ -211,7 +211,7 @@ public class HackConditionsGenerator : MonoBehaviour
                     currentConditions.numScanners = (int)conditions[conditionIndex].LevelUp();
                     break;
                 case ConditionType.ScannerSpeed:
-                    currentConditions.scannerSpeed = (float)conditions[conditionIndex].LevelUp();
+                    currentConditions.scannerSpeed = conditions[conditionIndex].LevelUp();
                     break;
                 case ConditionType.NumActions:
                     currentConditions.numActions = (int)conditions[conditionIndex].LevelUp();

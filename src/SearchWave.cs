@@ -64,8 +64,7 @@ public class SearchWave : Wave
 			// Nodes already gathered are skipped, so each chain is collected only once per wave.
 			if (recentClairvoyanceNodes.Contains(node))
 				return;
-			var hs = other.GetComponent<Node>().GetChain();
-			recentClairvoyanceNodes.UnionWith(hs);
+			recentClairvoyanceNodes.UnionWith(node.GetChain());
 		}
 	}
 

@@ -27,8 +27,7 @@ public class TimeChangeElement : MonoBehaviour
         while (elapsed < duration) {
             // Normalised 0..1 progress fed to both curves.
             float evalTime = elapsed / duration;
-            Vector2 movePos = Vector2.up * moveCurve.Evaluate(evalTime) * height;
-            rt.anchoredPosition = movePos;
+            rt.anchoredPosition = Vector2.up * moveCurve.Evaluate(evalTime) * height;
             tempColour.a = fadeCurve.Evaluate(evalTime);
             text.text = timeString.Colour(tempColour);
             yield return null;

@@ -145,15 +145,11 @@ public class Timer : MonoBehaviour
     TimeChangeElement FindUIElement() {
         for(int i = 0; i < timeChangePool.childCount; i++) {
             if(!timeChangePool.GetChild(i).gameObject.activeSelf) {
-                TimeChangeElement element = timeChangePool.GetChild(i).GetComponent<TimeChangeElement>();
-                
-                return element;
+                return timeChangePool.GetChild(i).GetComponent<TimeChangeElement>();
             }
         }
 
-        TimeChangeElement spawnedElement = Instantiate(timeChangePrefab, Vector2.zero, Quaternion.identity,
-                                                       timeChangePool).GetComponent<TimeChangeElement>();
-
-        return spawnedElement;
+        return Instantiate(timeChangePrefab, Vector2.zero, Quaternion.identity,
+                           timeChangePool).GetComponent<TimeChangeElement>();
     }
 }

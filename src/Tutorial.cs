@@ -112,17 +112,13 @@ public class Tutorial : MonoBehaviour
     IEnumerator DrawText(string text) {
         bool skip = false;
 
-        //the total string with only part of the dialogue displayed
-        string currentLine;
-
         tutorialText.text = characterName.Colour(nameColour) + ": ".Colour(colonColour);
         yield return null;
 
         // The name prefix is rebuilt for every character. Each character except the last gets a
         // pause, with longer ones after commas and sentence punctuation.
         for(int i = 0; i < text.Length; i++) {
-            currentLine = characterName.Colour(nameColour) + ": ".Colour(colonColour) + text.Substring(0, i + 1);
-            tutorialText.text = currentLine;
+            tutorialText.text = characterName.Colour(nameColour) + ": ".Colour(colonColour) + text.Substring(0, i + 1);
 
             if(i != text.Length - 1) {
                 float evalTime = drawCharacterTime;

@@ -337,8 +337,7 @@ public class VirtualCoinPurse : MonoBehaviour
             case MoneyCategory.CloseCall: return 100;
 
             case MoneyCategory.NodesLeftIntactPenalty:
-                int temp = hackConditionsGenerator.currentConditions.nodeRemainPenalty;
-                return -temp;
+                return -hackConditionsGenerator.currentConditions.nodeRemainPenalty;
         }
 
         return 1;

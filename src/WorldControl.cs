@@ -372,7 +372,6 @@ public class WorldControl : MonoBehaviour
         searchCooldownLeft = searchCooldown;
         Vector2 mousePos = (Vector2)mainCam.ScreenToWorldPoint(Input.mousePosition);
 
-        float maxDist = SearchWaveSize;
         SearchWave searchWave = null;
 
         // Reuses the first inactive pooled wave, and instantiates a new one only when every wave
@@ -390,7 +389,7 @@ public class WorldControl : MonoBehaviour
             searchWave = Instantiate(searchWavePrefab, mousePos, Quaternion.identity, searchWavePool).GetComponent<SearchWave>();
 
         // QuickSearch halves the duration, so the wave expands twice as fast.
-        searchWave.InitWave(mousePos, maxDist, searchWaveDuration / (MultiEnumHelper.Has(modsPurchased, ModType.QuickSearch) ? 2 : 1));
+        searchWave.InitWave(mousePos, SearchWaveSize, searchWaveDuration / (MultiEnumHelper.Has(modsPurchased, ModType.QuickSearch) ? 2 : 1));
         ConsumeAction(searchCost, true);
     }
 
@@ -581,7 +580,7 @@ public class WorldControl : MonoBehaviour
     {
         // Rounded up, so any infection shows at least 1%. For example, 1 of 30 nodes is 3.33,
         // which shows as 4%.
-        int percent = Mathf.CeilToInt(((float)numNodesInfected / (float)mapControl.numNodes) * 100);
+        int percent = Mathf.CeilToInt(((float)numNodesInfected / mapControl.numNodes) * 100);
 
         infoText.text = $"FLOOR {currentLevel}" + 
             $"\n\nMONEY:\n${VirtualCoinPurse.control.totalMoney}" + 
@@ -653,7 +652,7 @@ public class WorldControl : MonoBehaviour
 
     public float GetNodeInfectPercent()
     {
-        return (float)numNodesInfected / (float)mapControl.numNodes;
+        return (float)numNodesInfected / mapControl.numNodes;
     }
 
     public void SetNodeColour()
