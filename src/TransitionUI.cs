@@ -30,7 +30,7 @@ public class TransitionUI : MonoBehaviour
     }
     
     [ContextMenu("Test")]
-    public void Text() {
+    public void Test() {
         Transition(() => { print("swap!"); }, null);
     }
 

@@ -121,16 +121,16 @@ public class Tutorial : MonoBehaviour
             tutorialText.text = characterName.Colour(nameColour) + ": ".Colour(colonColour) + text.Substring(0, i + 1);
 
             if(i != text.Length - 1) {
-                float evalTime = drawCharacterTime;
+                float pauseTime = drawCharacterTime;
 
                 if(text[i] == ',')
-                    evalTime = commaPause;
+                    pauseTime = commaPause;
                 else if(text[i] == '!' || text[i] == '.' || text[i] == '?')
-                    evalTime = punctuationPause;
+                    pauseTime = punctuationPause;
 
                 // Once Return is pressed, the rest of the line appears in the same frame.
                 if(!skip)
-                    yield return StartCoroutine(WaitForSeconds(evalTime));
+                    yield return StartCoroutine(WaitForSeconds(pauseTime));
 
                 IEnumerator WaitForSeconds(float duration) {
                     float elapsed = 0f;
@@ -163,12 +163,12 @@ public class Tutorial : MonoBehaviour
         Color clear = Color.black;
 
         for(float t = 0; t < duration; t += Time.deltaTime) {
-            float elapsed = t / duration;
+            float ratio = t / duration;
 
             if(!enable)
-                elapsed = 1f - elapsed;
+                ratio = 1f - ratio;
 
-            clear.a = opacity * curve.Evaluate(elapsed);
+            clear.a = opacity * curve.Evaluate(ratio);
             blackBG.color = clear;
 
             yield return null;

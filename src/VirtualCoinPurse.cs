@@ -104,8 +104,8 @@ public class VirtualCoinPurse : MonoBehaviour
             summaryItems[i].SetActive(enable);
 
             if(enable) {
-                Text[] types = summaryItems[i].GetComponentsInChildren<Text>();
-                foreach(Text t in types) {
+                Text[] texts = summaryItems[i].GetComponentsInChildren<Text>();
+                foreach(Text t in texts) {
                     t.text = "";
                 }
             }
@@ -144,11 +144,11 @@ public class VirtualCoinPurse : MonoBehaviour
                 yield return StartCoroutine(SkippableWaitForSeconds(0.4f));
 
             // Each row needs three Text children in order: name, count x multiplier, amount.
-            Text textA = summaryItems[i].transform.GetChild(0).GetComponent<Text>();
-            Text textB = summaryItems[i].transform.GetChild(1).GetComponent<Text>();
-            Text textC = summaryItems[i].transform.GetChild(2).GetComponent<Text>();
+            Text nameText = summaryItems[i].transform.GetChild(0).GetComponent<Text>();
+            Text countText = summaryItems[i].transform.GetChild(1).GetComponent<Text>();
+            Text amountText = summaryItems[i].transform.GetChild(2).GetComponent<Text>();
 
-            textA.text = categories[i].MakeEnumReadable<MoneyCategory>();
+            nameText.text = categories[i].MakeEnumReadable<MoneyCategory>();
 
             //amount of times the thing was accomplished
             int count = moneyAccumulation[categories[i]];
@@ -165,23 +165,23 @@ public class VirtualCoinPurse : MonoBehaviour
             if(usesMultiplier)
                 pauseTime = Mathf.Min(0.025f, (pauseTime + 0.5f) / count);
 
-            int tempMoneyClaps = 0;
+            int ticksWithoutWait = 0;
 
             // Counted rows step m from 0 to count, adding multiplier each step, so the row totals
             // count * multiplier. Other rows jump m to 1, pay the multiplier once whatever the
             // count, then break.
             for(int m = 0; m <= count; m++) {
                 if(usesMultiplier)
-                    textB.text = $"{m} x {multiplier}";
+                    countText.text = $"{m} x {multiplier}";
                 else
                     m++;
 
-                textC.text = FormatMoney(m * multiplier);
+                amountText.text = FormatMoney(m * multiplier);
 
                 if(m != 0)
                     AddToTotal(multiplier);
 
-                if(!skip && (tempMoneyClaps <= 0 || !usesMultiplier))
+                if(!skip && (ticksWithoutWait <= 0 || !usesMultiplier))
                     yield return StartCoroutine(SkippableWaitForSeconds(pauseTime));
 
                 if(!usesMultiplier)
@@ -190,11 +190,11 @@ public class VirtualCoinPurse : MonoBehaviour
                 // When a tick is shorter than a frame, floor(deltaTime / pauseTime) ticks then run
                 // without waiting. For example, with a 0.016 frame and a 0.005 pause, three ticks
                 // run per wait.
-                if(tempMoneyClaps == 0 && pauseTime < Time.deltaTime) {
-                    tempMoneyClaps = Mathf.FloorToInt(Time.deltaTime / pauseTime);
+                if(ticksWithoutWait == 0 && pauseTime < Time.deltaTime) {
+                    ticksWithoutWait = Mathf.FloorToInt(Time.deltaTime / pauseTime);
                 }
-                else if(tempMoneyClaps > 0)
-                    tempMoneyClaps--;
+                else if(ticksWithoutWait > 0)
+                    ticksWithoutWait--;
             }
         }
 

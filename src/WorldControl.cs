@@ -345,11 +345,11 @@ public class WorldControl : MonoBehaviour
 
         if (MultiEnumHelper.Has(modsPurchased, ModType.Panic))
         {
-            float timeTransSource = 3;
+            float panicTime = 3;
 
             // Fires once, on the frame the timer crosses down through 3 seconds, rather than every
             // frame below 3.
-            if(timeLastFrame > timeTransSource && timer.timeLeft <= timeTransSource)
+            if(timeLastFrame > panicTime && timer.timeLeft <= panicTime)
                 mapControl.OnPanicInvoked();
         }
 

@@ -351,7 +351,7 @@ public class JobTests
         var directions = new List<(Image.FillMethod, int)> { (Image.FillMethod.Vertical, 1), (Image.FillMethod.Vertical, 1) };
         for (int i = 0; i < 12; i++)
         {
-            g.Do("call TransitionCanvas TransitionUI.Text");
+            g.Do("call TransitionCanvas TransitionUI.Test");
             var direction = (cover.fillMethod, cover.fillOrigin);
             Assert.DoesNotContain(direction, directions.TakeLast(2));
             directions.Add(direction);
