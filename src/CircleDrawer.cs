@@ -32,8 +32,9 @@ public class CircleDrawer : MonoBehaviour
         if (WorldControl.isPaused) return;
 
         Vector2 point = mainCam.ScreenToWorldPoint(Input.mousePosition);
-        // Follows the mouse with 0.1 s smoothing. rotateSpeed is in degrees per second about z.
-        transform.localPosition = Vector2.SmoothDamp(transform.localPosition, point, ref velRef, 0.1f);
+        // Follows the mouse with accel seconds of smoothing. rotateSpeed is in degrees per second
+        // about z.
+        transform.localPosition = Vector2.SmoothDamp(transform.localPosition, point, ref velRef, accel);
         transform.Rotate(Vector3.forward, rotateSpeed * Time.deltaTime);
     }
 
