@@ -1,4 +1,4 @@
-// The rules and branches the jobs rest on.
+// The rules and branches that the game's parts rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

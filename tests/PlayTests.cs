@@ -1,4 +1,4 @@
-// One short test a job, each played through the scene the example builds.
+// One short test for each part of the game, each played through the scene the example builds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class PlayTests
 {
     [Fact]
     public void Login_refuses_a_blank_name_and_sends_a_first_timer_into_the_tutorial()
